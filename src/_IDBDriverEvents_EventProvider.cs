@@ -1,0 +1,103 @@
+#pragma warning disable 108, 114, 1591
+
+namespace TsDBAccessLib {
+
+    using System;
+    using System.Collections;
+    using System.Runtime.InteropServices;
+    using System.Runtime.InteropServices.ComTypes;
+    
+    
+    [ComVisibleAttribute(false)]
+    internal sealed partial class _IDBDriverEvents_EventProvider : _IDBDriverEvents_Event, IDisposable {
+
+        private IConnectionPointContainer m_ConnectionPointContainer;
+
+        private ArrayList m_aEventSinkHelpers;
+
+        private IConnectionPoint m_ConnectionPoint;
+
+        /// <summary>
+        /// Finds the driver event connection point. The sink list is created with it, so both are
+        /// null or both are set.
+        /// </summary>
+        private void Init() {
+            IConnectionPoint pCP = null;
+            Guid g = new Guid(new byte[] { 64, 185, 163, 29, 0, 194, 245, 79, 136, 114, 1, 131, 70, 45, 225, 18 });
+            this.m_ConnectionPointContainer.FindConnectionPoint(ref g, out pCP);
+            this.m_ConnectionPoint = ((IConnectionPoint)(pCP));
+            this.m_aEventSinkHelpers = new ArrayList();
+        }
+
+        /// <summary>
+        /// Each call advises a new sink with its own cookie, so adding the same handler twice makes
+        /// two subscriptions.
+        /// </summary>
+        public void add_OnTagValueChange(_IDBDriverEvents_OnTagValueChangeEventHandler handler) {
+            System.Threading.Monitor.Enter(this);
+            try {
+                // Connects on the first subscriber, and again after the last one was removed.
+                if ((this.m_ConnectionPoint == null)) {
+                    this.Init();
+                }
+                _IDBDriverEvents_SinkHelper helper = new _IDBDriverEvents_SinkHelper();
+                int cookie = 0;
+                // Advise runs before the helper is listed, so if it throws, nothing is recorded.
+                this.m_ConnectionPoint.Advise(helper, out cookie);
+                helper.m_dwCookie = cookie;
+                helper.m_OnTagValueChangeDelegate = handler;
+                this.m_aEventSinkHelpers.Add(helper);
+            }
+            finally {
+                System.Threading.Monitor.Exit(this);
+            }
+        }
+
+        public void remove_OnTagValueChange(_IDBDriverEvents_OnTagValueChangeEventHandler handler) {
+            System.Threading.Monitor.Enter(this);
+            try {
+                // A null list means there are no subscribers, and removing does nothing.
+                if (!(this.m_aEventSinkHelpers == null)) {
+                    int len = this.m_aEventSinkHelpers.Count;
+                    int index = 0;
+                    for (
+                    ; (index < len); 
+                    index = (index + 1)) {
+                        _IDBDriverEvents_SinkHelper helper = ((_IDBDriverEvents_SinkHelper)(this.m_aEventSinkHelpers[index]));
+                        if (!(helper.m_OnTagValueChangeDelegate == null)) {
+                            // Only the first matching helper is removed. A handler that matches
+                            // none changes nothing.
+                            if (helper.m_OnTagValueChangeDelegate.Equals(handler)) {
+                                this.m_aEventSinkHelpers.RemoveAt(index);
+                                this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
+                                // len was counted before RemoveAt, so len > 1 means others remain
+                                // and the connection stays.
+                                if ((len > 1)) {
+                                    break;
+                                }
+                                // The last subscriber is gone. Release the connection point and
+                                // clear both fields so the next add reconnects.
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                                this.m_ConnectionPoint = null;
+                                this.m_aEventSinkHelpers = null;
+                                break;
+                            }
+                        }
+                    }
+                }
+            }
+            finally {
+                System.Threading.Monitor.Exit(this);
+            }
+        }
+
+        public _IDBDriverEvents_EventProvider(object pContainer) {
+            this.m_ConnectionPointContainer = ((IConnectionPointContainer)(pContainer));
+        }
+
+        public void Dispose() {
+            this.Finalize();
+            System.GC.SuppressFinalize(this);
+        }
+    }
+}
