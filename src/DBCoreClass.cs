@@ -31,5 +31,8 @@ namespace TsDBAccessLib
 		[return: MarshalAs(UnmanagedType.IDispatch)]
 		public virtual extern Object GetDriver(
 			[In, MarshalAs(UnmanagedType.BStr)] string drvName);
+
+		/// <summary>Interface: _IDBCoreEvents_Event, Member: OnShutdown</summary>
+		public virtual extern event _IDBCoreEvents_OnShutdownEventHandler OnShutdown;
 	}
 }

@@ -42,5 +42,8 @@ namespace TsDBAccessLib
 		public virtual extern void SetTagValue(
 			[In] int tagId,
 			[In, MarshalAs(UnmanagedType.Struct)] Object tagValue);
+
+		/// <summary>Interface: _IDBDriverEvents_Event, Member: OnTagValueChange</summary>
+		public virtual extern event _IDBDriverEvents_OnTagValueChangeEventHandler OnTagValueChange;
 	}
 }

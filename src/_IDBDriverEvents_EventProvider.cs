@@ -95,6 +95,32 @@ namespace TsDBAccessLib {
             this.m_ConnectionPointContainer = ((IConnectionPointContainer)(pContainer));
         }
 
+        event _IDBDriverEvents_OnTagValueChangeEventHandler _IDBDriverEvents_Event.OnTagValueChange {
+            add { this.add_OnTagValueChange(value); }
+            remove { this.remove_OnTagValueChange(value); }
+        }
+
+        /// <summary>
+        /// Unadvises every listed sink and releases the connection point, so no sink gets events
+        /// after it.
+        /// </summary>
+        public void Finalize() {
+            System.Threading.Monitor.Enter(this);
+            try {
+                if (!(this.m_ConnectionPoint == null)) {
+                    foreach (_IDBDriverEvents_SinkHelper helper in this.m_aEventSinkHelpers) {
+                        this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
+                    }
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                    this.m_ConnectionPoint = null;
+                    this.m_aEventSinkHelpers = null;
+                }
+            }
+            finally {
+                System.Threading.Monitor.Exit(this);
+            }
+        }
+
         public void Dispose() {
             this.Finalize();
             System.GC.SuppressFinalize(this);
