@@ -7,7 +7,7 @@ namespace TsDBAccessLib
 	/// Use the coclass (DBCoreClass) to create instances of this class from your code.
 	/// </remarks>
 	[Guid("F0ECFBD0-2227-4A12-9A8E-E1FBC0D488F5")]
-	[ TypeLibType(( short)(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FNonExtensible | TypeLibTypeFlags.FDispatchable)) ]
+	[TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FNonExtensible | TypeLibTypeFlags.FDispatchable)]
 	[ComImport()]
 	public interface IDBCore
 	{

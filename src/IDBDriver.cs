@@ -7,7 +7,7 @@ namespace TsDBAccessLib
 	/// Use the coclass (DBDriverClass) to create instances of this class from your code.
 	/// </remarks>
 	[Guid("F5DD7AD3-7747-42AA-9375-7EF3629B45C2")]
-	[ TypeLibType(( short)(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FNonExtensible | TypeLibTypeFlags.FDispatchable)) ]
+	[TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FNonExtensible | TypeLibTypeFlags.FDispatchable)]
 	[ComImport()]
 	public interface IDBDriver
 	{
