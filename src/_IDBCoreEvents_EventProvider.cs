@@ -22,7 +22,7 @@ namespace TsDBAccessLib {
         /// </summary>
         private void Init() {
             IConnectionPoint pCP = null;
-            Guid g = new Guid(new byte[] { 132, 218, 33, 152, 192, 195, 209, 75, 166, 60, 197, 171, 21, 192, 219, 133 });
+            Guid g = typeof(_IDBCoreEvents).GUID;
             this.m_ConnectionPointContainer.FindConnectionPoint(ref g, out pCP);
             this.m_ConnectionPoint = ((IConnectionPoint)(pCP));
             this.m_aEventSinkHelpers = new ArrayList();

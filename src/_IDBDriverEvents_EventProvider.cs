@@ -23,7 +23,7 @@ namespace TsDBAccessLib {
         /// </summary>
         private void Init() {
             IConnectionPoint pCP = null;
-            Guid g = new Guid(new byte[] { 64, 185, 163, 29, 0, 194, 245, 79, 136, 114, 1, 131, 70, 45, 225, 18 });
+            Guid g = typeof(_IDBDriverEvents).GUID;
             this.m_ConnectionPointContainer.FindConnectionPoint(ref g, out pCP);
             this.m_ConnectionPoint = ((IConnectionPoint)(pCP));
             this.m_aEventSinkHelpers = new ArrayList();
