@@ -21,10 +21,8 @@ namespace TsDBAccessLib {
         /// stay null or set together.
         /// </summary>
         private void Init() {
-            IConnectionPoint pCP = null;
             Guid g = typeof(_IDBCoreEvents).GUID;
-            this.m_ConnectionPointContainer.FindConnectionPoint(ref g, out pCP);
-            this.m_ConnectionPoint = ((IConnectionPoint)(pCP));
+            this.m_ConnectionPointContainer.FindConnectionPoint(ref g, out this.m_ConnectionPoint);
             this.m_aEventSinkHelpers = new ArrayList();
         }
 
@@ -38,11 +36,9 @@ namespace TsDBAccessLib {
                     this.Init();
                 }
                 _IDBCoreEvents_SinkHelper helper = new _IDBCoreEvents_SinkHelper();
-                int cookie = 0;
                 // The cookie from Advise is kept on the helper because Unadvise needs it on
                 // removal.
-                this.m_ConnectionPoint.Advise(helper, out cookie);
-                helper.m_dwCookie = cookie;
+                this.m_ConnectionPoint.Advise(helper, out helper.m_dwCookie);
                 helper.m_OnShutdownDelegate = handler;
                 this.m_aEventSinkHelpers.Add(helper);
             }

@@ -22,10 +22,8 @@ namespace TsDBAccessLib {
         /// null or both are set.
         /// </summary>
         private void Init() {
-            IConnectionPoint pCP = null;
             Guid g = typeof(_IDBDriverEvents).GUID;
-            this.m_ConnectionPointContainer.FindConnectionPoint(ref g, out pCP);
-            this.m_ConnectionPoint = ((IConnectionPoint)(pCP));
+            this.m_ConnectionPointContainer.FindConnectionPoint(ref g, out this.m_ConnectionPoint);
             this.m_aEventSinkHelpers = new ArrayList();
         }
 
@@ -41,10 +39,8 @@ namespace TsDBAccessLib {
                     this.Init();
                 }
                 _IDBDriverEvents_SinkHelper helper = new _IDBDriverEvents_SinkHelper();
-                int cookie = 0;
                 // Advise runs before the helper is listed, so if it throws, nothing is recorded.
-                this.m_ConnectionPoint.Advise(helper, out cookie);
-                helper.m_dwCookie = cookie;
+                this.m_ConnectionPoint.Advise(helper, out helper.m_dwCookie);
                 helper.m_OnTagValueChangeDelegate = handler;
                 this.m_aEventSinkHelpers.Add(helper);
             }
