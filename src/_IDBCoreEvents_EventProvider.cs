@@ -32,7 +32,7 @@ namespace TsDBAccessLib {
             try {
                 // Connects only when no connection is held: on first use, or after the last
                 // handler left.
-                if ((this.m_ConnectionPoint == null)) {
+                if (this.m_ConnectionPoint == null) {
                     this.Init();
                 }
                 _IDBCoreEvents_SinkHelper helper = new _IDBCoreEvents_SinkHelper();
@@ -50,14 +50,11 @@ namespace TsDBAccessLib {
         public void remove_OnShutdown(_IDBCoreEvents_OnShutdownEventHandler handler) {
             System.Threading.Monitor.Enter(this);
             try {
-                if (!(this.m_aEventSinkHelpers == null)) {
+                if (this.m_aEventSinkHelpers != null) {
                     int len = this.m_aEventSinkHelpers.Count;
-                    int index = 0;
-                    for (
-                    ; (index < len); 
-                    index = (index + 1)) {
-                        _IDBCoreEvents_SinkHelper helper = ((_IDBCoreEvents_SinkHelper)(this.m_aEventSinkHelpers[index]));
-                        if (!(helper.m_OnShutdownDelegate == null)) {
+                    for (int index = 0; index < len; index++) {
+                        _IDBCoreEvents_SinkHelper helper = (_IDBCoreEvents_SinkHelper)this.m_aEventSinkHelpers[index];
+                        if (helper.m_OnShutdownDelegate != null) {
                             // Delegates compare by Equals, so only the first equal handler is
                             // dropped per call.
                             if (helper.m_OnShutdownDelegate.Equals(handler)) {
@@ -65,7 +62,7 @@ namespace TsDBAccessLib {
                                 this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
                                 // len is the count before removal. Above 1, other sinks remain and
                                 // the connection point is kept.
-                                if ((len > 1)) {
+                                if (len > 1) {
                                     break;
                                 }
                                 // The final sink was removed. Release and null both fields so a
@@ -88,7 +85,7 @@ namespace TsDBAccessLib {
         /// The cast throws InvalidCastException if the object lacks IConnectionPointContainer.
         /// </summary>
         public _IDBCoreEvents_EventProvider(object pContainer) {
-            this.m_ConnectionPointContainer = ((IConnectionPointContainer)(pContainer));
+            this.m_ConnectionPointContainer = (IConnectionPointContainer)pContainer;
         }
 
         event _IDBCoreEvents_OnShutdownEventHandler _IDBCoreEvents_Event.OnShutdown {
@@ -103,7 +100,7 @@ namespace TsDBAccessLib {
         public void Finalize() {
             System.Threading.Monitor.Enter(this);
             try {
-                if (!(this.m_ConnectionPoint == null)) {
+                if (this.m_ConnectionPoint != null) {
                     foreach (_IDBCoreEvents_SinkHelper helper in this.m_aEventSinkHelpers) {
                         this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
                     }

@@ -35,7 +35,7 @@ namespace TsDBAccessLib {
             System.Threading.Monitor.Enter(this);
             try {
                 // Connects on the first subscriber, and again after the last one was removed.
-                if ((this.m_ConnectionPoint == null)) {
+                if (this.m_ConnectionPoint == null) {
                     this.Init();
                 }
                 _IDBDriverEvents_SinkHelper helper = new _IDBDriverEvents_SinkHelper();
@@ -53,14 +53,11 @@ namespace TsDBAccessLib {
             System.Threading.Monitor.Enter(this);
             try {
                 // A null list means there are no subscribers, and removing does nothing.
-                if (!(this.m_aEventSinkHelpers == null)) {
+                if (this.m_aEventSinkHelpers != null) {
                     int len = this.m_aEventSinkHelpers.Count;
-                    int index = 0;
-                    for (
-                    ; (index < len); 
-                    index = (index + 1)) {
-                        _IDBDriverEvents_SinkHelper helper = ((_IDBDriverEvents_SinkHelper)(this.m_aEventSinkHelpers[index]));
-                        if (!(helper.m_OnTagValueChangeDelegate == null)) {
+                    for (int index = 0; index < len; index++) {
+                        _IDBDriverEvents_SinkHelper helper = (_IDBDriverEvents_SinkHelper)this.m_aEventSinkHelpers[index];
+                        if (helper.m_OnTagValueChangeDelegate != null) {
                             // Only the first matching helper is removed. A handler that matches
                             // none changes nothing.
                             if (helper.m_OnTagValueChangeDelegate.Equals(handler)) {
@@ -68,7 +65,7 @@ namespace TsDBAccessLib {
                                 this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
                                 // len was counted before RemoveAt, so len > 1 means others remain
                                 // and the connection stays.
-                                if ((len > 1)) {
+                                if (len > 1) {
                                     break;
                                 }
                                 // The last subscriber is gone. Release the connection point and
@@ -88,7 +85,7 @@ namespace TsDBAccessLib {
         }
 
         public _IDBDriverEvents_EventProvider(object pContainer) {
-            this.m_ConnectionPointContainer = ((IConnectionPointContainer)(pContainer));
+            this.m_ConnectionPointContainer = (IConnectionPointContainer)pContainer;
         }
 
         event _IDBDriverEvents_OnTagValueChangeEventHandler _IDBDriverEvents_Event.OnTagValueChange {
@@ -103,7 +100,7 @@ namespace TsDBAccessLib {
         public void Finalize() {
             System.Threading.Monitor.Enter(this);
             try {
-                if (!(this.m_ConnectionPoint == null)) {
+                if (this.m_ConnectionPoint != null) {
                     foreach (_IDBDriverEvents_SinkHelper helper in this.m_aEventSinkHelpers) {
                         this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
                     }
