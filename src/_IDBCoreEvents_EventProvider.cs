@@ -8,7 +8,7 @@ namespace TsDBAccessLib {
     using System.Runtime.InteropServices.ComTypes;
     
     [ComVisibleAttribute(false)]
-    internal sealed partial class _IDBCoreEvents_EventProvider : _IDBCoreEvents_Event, IDisposable {
+    internal sealed class _IDBCoreEvents_EventProvider : _IDBCoreEvents_Event, IDisposable {
 
         private IConnectionPointContainer m_ConnectionPointContainer;
 

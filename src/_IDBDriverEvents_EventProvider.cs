@@ -9,7 +9,7 @@ namespace TsDBAccessLib {
     
     
     [ComVisibleAttribute(false)]
-    internal sealed partial class _IDBDriverEvents_EventProvider : _IDBDriverEvents_Event, IDisposable {
+    internal sealed class _IDBDriverEvents_EventProvider : _IDBDriverEvents_Event, IDisposable {
 
         private IConnectionPointContainer m_ConnectionPointContainer;
 
